@@ -470,9 +470,12 @@ namespace CoverListView
 
             if (extralistViewContent != null)
             {
+                gridBottom.Children.Remove(extralistViewContent);
                 extralistViewContent = null;
             }
             extralistViewContent = control;
+            Grid.SetColumn(control, 1);
+            gridBottom.Children.Add(control);
 
             // The panel opens from width 0 to 220 over 250 ms. ExtraAnimationCompleted then flips
             // the From and To values so the next run closes it.
@@ -510,7 +513,8 @@ namespace CoverListView
                 // This resets the animation for the next opening after the panel has closed.
                 extraAnimation.From = zeroGridLength;
                 extraAnimation.To = defaultGridLength;
-                // Remove ref to extra content
+                // Remove extra content and the ref to it
+                gridBottom.Children.Remove(extralistViewContent);
                 extralistViewContent = null;
             }
 
@@ -531,10 +535,12 @@ namespace CoverListView
 
         public void RestoreWidth()
         {
-            // This only prepares the animation and resets maxListView. It does not start it.
+            // This animates the list back to the height HideListView remembered and resets
+            // maxListView.
             listviewAnimation.From = zeroGridLength;
             listviewAnimation.To = listviewGridLength;
             maxListView = null;
+            listviewContentRow.BeginAnimation(RowDefinition.HeightProperty, listviewAnimation);
         }
 
         public void RestoreListView()
@@ -603,17 +609,16 @@ namespace CoverListView
                 else
                     _MyDataCollection[currentIndex].PlayingState = state;
 
-                // Every other item is set to Unknown, so at most one item shows a play state at a
-                // time.
+                // Every other item goes back to the state AddItemToView gives a new item, so at
+                // most one item shows a playing or paused state at a time.
                 for (int i = 0; i < _MyDataCollection.Count; i++)
                 {
-                    if (i == currentIndex)
+                    if (i != currentIndex)
                     {
-                        _MyDataCollection[i].PlayingState = state;
-                    }
-                    else
-                    {
-                        _MyDataCollection[i].PlayingState = PlayingStateType.Unknown;
+                        if (showPlayButtons)
+                            _MyDataCollection[i].PlayingState = PlayingStateType.Stopped;
+                        else
+                            _MyDataCollection[i].PlayingState = PlayingStateType.Unknown;
                     }
                 }
             }
@@ -918,12 +923,12 @@ namespace CoverListView
         /// <param name="e"></param>
         private void listViewItem_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            // ItemLaunched is raised once per selected item, but always with the primary
-            // SelectedItem. LaunchItem calls this with a null event argument.
+            // ItemLaunched is raised once per selected item, with that item. LaunchItem calls this
+            // with a null event argument.
             for (int i = 0; i < listView.SelectedItems.Count; i++)
             {
                 if (ItemLaunched != null)
-                    ItemLaunched(this, new MediaEventArgs() { Item = (MediaData)listView.SelectedItem });
+                    ItemLaunched(this, new MediaEventArgs() { Item = (MediaData)listView.SelectedItems[i] });
             }
         }
 
@@ -948,11 +953,10 @@ namespace CoverListView
         {
             if (listView.SelectedIndex != -1)
             {
-                // This scrolls a page past the selection first, clamped to the last item, so that
-                // the later ScrollIntoView on the selected item leaves it lower in the viewport
-                // rather than at the bottom edge. With 11 rows and the selection at index 5, it
-                // scrolls to index 16 first.
-                int pgup = listView.SelectedIndex + num_listview_rows;
+                // This scrolls half a page past the selection first, clamped to the last item, so
+                // that the later ScrollIntoView on the selected item leaves it in the middle of the
+                // viewport. With 11 rows and the selection at index 5, it scrolls to index 10 first.
+                int pgup = listView.SelectedIndex + num_listview_rows / 2;
                 if (pgup >= listView.Items.Count)
                     pgup = listView.Items.Count - 1;
 
@@ -1095,7 +1099,7 @@ namespace CoverListView
         }
         private void ImagePlaying_MouseEnter(object sender, MouseEventArgs e)
         {
-            ((Image)sender).Source = PlayAct;
+            ((Image)sender).Source = PauseHover;
         }
         private void ImagePlaying_MouseLeave(object sender, MouseEventArgs e)
         {
