@@ -160,7 +160,7 @@ namespace CoverListView
             if (selected != null)
                 animateTo(selected.CoverFlowIndex);
             else
-                animateTo(Math.Min(m_currentIndex, covers.Count - 1));
+                animateTo(m_currentIndex);
         }
 
         /// <summary>
