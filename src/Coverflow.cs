@@ -77,10 +77,6 @@ namespace CoverListView
         /// </summary>
         public void addImage(MediaData item)
         {
-            // ItemView forwards each add twice, from its collection and from the list.
-            if (covers.Exists(c => c.item == item))
-                return;
-
             int index = listView.Items.IndexOf(item);
             if (index < 0 || index > covers.Count)
                 index = covers.Count;

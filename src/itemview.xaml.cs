@@ -90,7 +90,6 @@ namespace CoverListView
             else
                 view.SortDescriptions.Add(new SortDescription(LastSortedColumn, ListSortDirection.Descending));
 
-            ((INotifyCollectionChanged)listView.ItemsSource).CollectionChanged += listView_CollectionChanged;
             ((INotifyCollectionChanged)listView.Items).CollectionChanged += listView_CollectionChanged;
 
             #region CoverFlow
@@ -410,9 +409,9 @@ namespace CoverListView
                 c.Header = field;
                 c.Width = width;
                 // The new column goes in just before the last column, so the buy column always
-                // stays at the end. On a GridView created just above, with no columns, this
-                // inserts at index -1.
-                gridview.Columns.Insert(gridview.Columns.Count - 1, c);
+                // stays at the end. On a GridView created just above, with no columns, it goes in
+                // at index 0.
+                gridview.Columns.Insert(Math.Max(gridview.Columns.Count - 1, 0), c);
             }
         }
 
