@@ -476,8 +476,10 @@ namespace CoverListView
             Grid.SetColumn(control, 1);
             gridBottom.Children.Add(control);
 
-            // The panel opens from width 0 to 220 over 250 ms. ExtraAnimationCompleted then flips
-            // the From and To values so the next run closes it.
+            // The panel opens from its current width to 220 over 250 ms, so new content given
+            // while it is open or closing keeps it open.
+            extraAnimation.From = extraContentColumn.Width;
+            extraAnimation.To = defaultGridLength;
             extraContentColumn.BeginAnimation(ColumnDefinition.WidthProperty, extraAnimation);
         }
 
@@ -489,6 +491,7 @@ namespace CoverListView
             // Closing starts from the current width, so it animates smoothly even if it interrupts
             // an opening.
             extraAnimation.From = extraContentColumn.Width;
+            extraAnimation.To = zeroGridLength;
             extraContentColumn.BeginAnimation(ColumnDefinition.WidthProperty, extraAnimation);
         }
 
