@@ -461,8 +461,6 @@ namespace CoverListView
             if (extraAnimation == null)
             {
                 extraAnimation = new GridLengthAnimation();
-                extraAnimation.From = zeroGridLength;
-                extraAnimation.To = defaultGridLength;
                 extraAnimation.Duration = TimeSpan.FromMilliseconds(250);
                 extraAnimation.Completed += new EventHandler(ExtraAnimationCompleted);
             }
@@ -505,16 +503,10 @@ namespace CoverListView
                 // the animation's hold would keep overriding later width changes.
                 extraContentColumn.Width = defaultGridLength;
                 extraContentColumn.BeginAnimation(ColumnDefinition.WidthProperty, null);
-
-
-                extraAnimation.To = zeroGridLength;
             }
             // Hiding extra view.
             else
             {
-                // This resets the animation for the next opening after the panel has closed.
-                extraAnimation.From = zeroGridLength;
-                extraAnimation.To = defaultGridLength;
                 // Remove extra content and the ref to it
                 gridBottom.Children.Remove(extralistViewContent);
                 extralistViewContent = null;
