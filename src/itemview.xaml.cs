@@ -402,17 +402,13 @@ namespace CoverListView
                 gridview = (GridView)this.listView.View;
 
             GridViewColumn c = new GridViewColumn();
-
-            if (c != null)
-            {
-                c.DisplayMemberBinding = new Binding() {Path = new PropertyPath(field) };
-                c.Header = field;
-                c.Width = width;
-                // The new column goes in just before the last column, so the buy column always
-                // stays at the end. On a GridView created just above, with no columns, it goes in
-                // at index 0.
-                gridview.Columns.Insert(Math.Max(gridview.Columns.Count - 1, 0), c);
-            }
+            c.DisplayMemberBinding = new Binding() {Path = new PropertyPath(field) };
+            c.Header = field;
+            c.Width = width;
+            // The new column goes in just before the last column, so the buy column always
+            // stays at the end. On a GridView created just above, with no columns, it goes in
+            // at index 0.
+            gridview.Columns.Insert(Math.Max(gridview.Columns.Count - 1, 0), c);
         }
 
         /// <summary>
@@ -539,7 +535,7 @@ namespace CoverListView
 
         public void RestoreListView()
         {
-            if (maxListView.HasValue && maxListView.HasValue)
+            if (maxListView.HasValue)
             {
                 if (maxListView.Value)
                     listviewAnimation.From = new GridLength(gridCoverList.ActualHeight);
@@ -1191,7 +1187,6 @@ namespace CoverListView
         // event raiser: Show File Location upon right click
         private void listView_ContextMenuOpening(object sender, ContextMenuEventArgs e)
         {
-            System.Type theType = sender.GetType();
             ListViewItem t1 = (ListViewItem)sender;
             if (t1.Content != null)
             {
