@@ -656,14 +656,14 @@ namespace CoverListView
         /// <returns></returns>
         public MediaData GetPreviousItem(MediaData value)
         {
-            int nextIndex = listView.Items.IndexOf(value);
-            if (nextIndex >= 0)
+            int previousIndex = listView.Items.IndexOf(value);
+            if (previousIndex >= 0)
             {
                 // On the first item the index is set to Count so that the pre-decrement wraps to
                 // the last item.
-                if (nextIndex <= 0)
-                    nextIndex = listView.Items.Count;
-                return (MediaData)listView.Items[--nextIndex];
+                if (previousIndex <= 0)
+                    previousIndex = listView.Items.Count;
+                return (MediaData)listView.Items[--previousIndex];
             }
             else
                 return null;
@@ -1002,7 +1002,7 @@ namespace CoverListView
            
             GridViewColumnHeader headerClicked = e.OriginalSource as GridViewColumnHeader;
             ListSortDirection direction;
-            string LastSortedDirection;
+            string directionName;
 
             if (headerClicked != null)
             {
@@ -1015,19 +1015,19 @@ namespace CoverListView
                     if (headerClicked != _lastHeaderClicked)
                     {
                         direction = ListSortDirection.Ascending;
-                        LastSortedDirection = "Ascending";
+                        directionName = "Ascending";
                     }
                     else
                     {
                         if (_lastDirection == ListSortDirection.Ascending)
                         {
                             direction = ListSortDirection.Descending;
-                            LastSortedDirection = "Descending"; 
+                            directionName = "Descending"; 
                         }
                         else
                         {
                             direction = ListSortDirection.Ascending;
-                            LastSortedDirection = "Ascending"; 
+                            directionName = "Ascending"; 
                         }
                     }
 
@@ -1066,7 +1066,7 @@ namespace CoverListView
                     // The first argument is used only as the registry value name, so this writes
                     // the "SortDirection" value even though the method is named for the column. On
                     // the next start, GetLastSortedDirectionandColumn reads both values back.
-                    SetLastSortedColumn("SortDirection", LastSortedDirection);
+                    SetLastSortedColumn("SortDirection", directionName);
                 }
             }
         }
@@ -1187,31 +1187,31 @@ namespace CoverListView
         // event raiser: Show File Location upon right click
         private void listView_ContextMenuOpening(object sender, ContextMenuEventArgs e)
         {
-            ListViewItem t1 = (ListViewItem)sender;
-            if (t1.Content != null)
+            ListViewItem listViewItem = (ListViewItem)sender;
+            if (listViewItem.Content != null)
             {
-                if (t1.ContextMenu == null)
-                    t1.ContextMenu = new ContextMenu();
+                if (listViewItem.ContextMenu == null)
+                    listViewItem.ContextMenu = new ContextMenu();
 
                 // The menu is rebuilt on every opening so it always names the row's current file.
-                t1.ContextMenu.Items.Clear();
+                listViewItem.ContextMenu.Items.Clear();
                 //init the menu items
-                MenuItem m1c1 = new MenuItem();
+                MenuItem menuItem = new MenuItem();
                 try
                 {
                     // FileInfo throws ArgumentException for malformed paths, and then the raw path
                     // is shown instead of the file name.
-                    FileInfo fi = new FileInfo(((MediaData)t1.Content).File);
-                    m1c1.Header = fi.Name;
+                    FileInfo fi = new FileInfo(((MediaData)listViewItem.Content).File);
+                    menuItem.Header = fi.Name;
                 }
                 catch (ArgumentException)
                 {
-                    m1c1.Header = ((MediaData)t1.Content).File;
+                    menuItem.Header = ((MediaData)listViewItem.Content).File;
                 }
-                m1c1.Click += new RoutedEventHandler(ContextMenu_Click);
-                m1c1.CommandParameter = t1.Content;
-                t1.ContextMenu.Items.Add(m1c1);
-                t1.ContextMenu.IsOpen = true;
+                menuItem.Click += new RoutedEventHandler(ContextMenu_Click);
+                menuItem.CommandParameter = listViewItem.Content;
+                listViewItem.ContextMenu.Items.Add(menuItem);
+                listViewItem.ContextMenu.IsOpen = true;
             }
         }
 
